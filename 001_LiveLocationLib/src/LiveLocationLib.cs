@@ -146,6 +146,20 @@ namespace LiveLocationLib
     }
 
     [ComImport()]
+    [Guid("727FD2E1-ABF1-47F1-8BBE-DD0B886FAE07")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IWiFiAccessPoint
+    {
+    }
+
+    [ComImport()]
+    [Guid("727FD2E1-ABF1-47F1-8BBE-DD0B886FAE07")]
+    [CoClass(typeof(WiFiAccessPointClass))]
+    public interface WiFiAccessPoint : IWiFiAccessPoint
+    {
+    }
+
+    [ComImport()]
     [Guid("E1D01E86-E719-42AC-A05E-78A584AB45C1")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IWiFiAccessPointTest : IWiFiAccessPoint
@@ -223,6 +237,13 @@ namespace LiveLocationLib
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [return: MarshalAs(UnmanagedType.Interface)]
         WiFiAccessPoint GetAccessPoint([In()] uint nIndex);
+    }
+
+    [ComImport()]
+    [Guid("5CFCACBC-A43B-4017-8D34-A5246FF7C8DA")]
+    [CoClass(typeof(WiFiAccessPointsClass))]
+    public interface WiFiAccessPoints : IWiFiAccessPoints
+    {
     }
 
     [ComImport()]
@@ -361,6 +382,49 @@ namespace LiveLocationLib
     /// separate write-only properties.
     /// </summary>
     [ComImport()]
+    [Guid("7C6EF3A1-EC38-4438-9991-9913C58D2186")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IObservationBeacon
+    {
+        
+        int ObservationID
+        {
+            [DispId(1610678272)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+            get;
+        }
+        
+        BEACON_TYPE BeaconType
+        {
+            [DispId(1610678273)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+            get;
+        }
+        
+        string BeaconID
+        {
+            [DispId(1610678274)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+        }
+        
+        int BeaconRSSI
+        {
+            [DispId(1610678275)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+            get;
+        }
+        
+        long BeaconHash
+        {
+            [DispId(1610678276)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+            get;
+        }
+    }
+
+    [ComImport()]
     [Guid("28DD195B-D100-4ADA-977C-57B3B5580312")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IObservationBeaconTest : IObservationBeacon
@@ -437,6 +501,19 @@ namespace LiveLocationLib
             [param: In()]
             set;
         }
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct _SYSTEMTIME
+    {
+        public ushort wYear;
+        public ushort wMonth;
+        public ushort wDayOfWeek;
+        public ushort wDay;
+        public ushort wHour;
+        public ushort wMinute;
+        public ushort wSecond;
+        public ushort wMilliseconds;
     }
 
     /// <summary>
@@ -582,6 +659,16 @@ namespace LiveLocationLib
 
     [ComVisible(false)]
     public delegate void DProviderEvents_ErrorEventHandler([MarshalAs(UnmanagedType.Error)] [In()] int hrError, [MarshalAs(UnmanagedType.BStr)] [In()] string bstrMethodName, [MarshalAs(UnmanagedType.BStr)] [In()] string bstrDescription);
+
+    [ComEventInterface(typeof(DProviderEvents), typeof(DProviderEvents_EventProvider))]
+    [TypeLibType(TypeLibTypeFlags.FHidden)]
+    [ComVisible(false)]
+    public interface DProviderEvents_Event
+    {
+        event DProviderEvents_StateChangeEventHandler StateChange;
+        event DProviderEvents_UpdateEventHandler Update;
+        event DProviderEvents_ErrorEventHandler Error;
+    }
 
     /// <summary>
     /// The object handed to Advise. With no class interface, COM sees it only through
@@ -818,6 +905,54 @@ namespace LiveLocationLib
         {
             Finalize();
             System.GC.SuppressFinalize(this);
+        }
+    }
+
+    internal sealed partial class DProviderEvents_EventProvider
+    {
+        event DProviderEvents_StateChangeEventHandler DProviderEvents_Event.StateChange
+        {
+            add { add_StateChange(value); }
+            remove { remove_StateChange(value); }
+        }
+
+        event DProviderEvents_UpdateEventHandler DProviderEvents_Event.Update
+        {
+            add { add_Update(value); }
+            remove { remove_Update(value); }
+        }
+
+        event DProviderEvents_ErrorEventHandler DProviderEvents_Event.Error
+        {
+            add { add_Error(value); }
+            remove { remove_Error(value); }
+        }
+
+        /// <summary>
+        /// Ends every connection still held, as the last removal does. Being a finalizer, it lets
+        /// no exception out.
+        /// </summary>
+        public void Finalize()
+        {
+            lock (this)
+            {
+                try
+                {
+                    if (m_ConnectionPoint != null)
+                    {
+                        int nCount = m_aEventSinkHelpers.Count;
+                        for (int i = 0; i < nCount; i++)
+                        {
+                            DProviderEvents_SinkHelper sinkHelper = (DProviderEvents_SinkHelper)m_aEventSinkHelpers[i];
+                            m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                        }
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
         }
     }
 }

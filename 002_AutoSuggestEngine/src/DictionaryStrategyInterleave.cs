@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Utils;
+using Microsoft.Search.Mobile.Utils;
 
 namespace AutoSuggestEngine
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using Utils;
+using Microsoft.Search.Mobile.Utils;
 
 namespace AutoSuggestEngine
 {
