@@ -105,9 +105,9 @@ namespace AutoSuggestEngine
         {
             if (string.IsNullOrEmpty(DictionaryManager.appFolder))
             {
-                // CodeBase is the location of the executing assembly, so dictionary files are
-                // looked up next to it.
-                appFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                // The folder that holds this assembly, so dictionary files are looked up next to
+                // it.
+                appFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             }
 
             return DictionaryManager.appFolder;
@@ -121,6 +121,15 @@ namespace AutoSuggestEngine
             return strProcessed;
         }
         
+        /// <summary>
+        /// Strategy file names separate their folder with '\'; the path uses this system's
+        /// separator under the app folder.
+        /// </summary>
+        private string GetDictionaryFilePath(string fileName)
+        {
+            return Path.Combine(this.dictionaryPath, fileName.Replace('\\', Path.DirectorySeparatorChar));
+        }
+
         public void ReloadDictionary(byte dictionaryId)
         {
             // Throws if the strategy is not set yet or if the id has no file name in the strategy
@@ -154,17 +163,16 @@ namespace AutoSuggestEngine
             IAutoSuggestEngine engine;
             if (this.autoSuggestEngines.TryGetValue(dictionaryId, out engine))
             {
-                StringBuilder builder = new StringBuilder().Append(this.dictionaryPath);
-                builder.Append("\\").Append(DictionaryManager.strategyInstance.DictionaryFilenames[dictionaryId]);
+                string filePath = this.GetDictionaryFilePath(DictionaryManager.strategyInstance.DictionaryFilenames[dictionaryId]);
                 switch (clearMode)
                 {
                     case ClearMode.SaveAfterClear:
                         engine.UnInitialize();
-                        engine.Save(builder.ToString());
+                        engine.Save(filePath);
                         break;
 
                     case ClearMode.SaveBeforeClear:
-                        engine.Save(builder.ToString());
+                        engine.Save(filePath);
                         engine.UnInitialize();
                         break;
 
@@ -247,7 +255,7 @@ namespace AutoSuggestEngine
                 return;
             }
 
-            string filePath = Path.Combine(GetAppFolder(), fileName);
+            string filePath = this.GetDictionaryFilePath(fileName);
             FileInfo fileInfo = new FileInfo(filePath);
             if (!fileInfo.Exists)
             {
@@ -415,7 +423,7 @@ namespace AutoSuggestEngine
                         IAutoSuggestEngine engine;
                         if (this.autoSuggestEngines.TryGetValue(index, out engine))
                         {
-                            string fileName = Path.Combine(this.dictionaryPath, strategyInstance.DictionaryFilenames[index]);
+                            string fileName = this.GetDictionaryFilePath(strategyInstance.DictionaryFilenames[index]);
                             engine.Save(fileName);
                         }
                     }

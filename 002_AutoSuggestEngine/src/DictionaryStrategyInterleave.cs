@@ -301,14 +301,12 @@ namespace AutoSuggestEngine
             List<string> resultList = new List<string>();
             try
             {
-                // Values[i] is the i-th lowest priority present, yet the cap is looked up through
-                // PrioToSource(i), which reads the table by position i rather than by the priority
-                // key. Example: with only priorities 3 and 5 stored, i = 0 and 1 pick the caps of
-                // table rows 0 and 1.
+                // Values[i] is the i-th lowest priority present; its cap is that of the source
+                // whose priority is Keys[i].
                 for (byte i = 0; i < entries.Count; i++)
                 {
                     List<string> list = entries.Values[i];
-                    byte dictionaryID = PrioToSource(strategyName, (byte)i);
+                    byte dictionaryID = (byte)Array.FindIndex(DictionaryStrategySet[strategyName], order => order.sourceToPrio == entries.Keys[i]);
                     int size = list.Count;
                     if (size > SourceToMaxSize(strategyName, dictionaryID))
                     {

@@ -461,8 +461,9 @@ namespace AutoSuggestEngine
                 {
                     string key = reader.ReadString();
                     int valueCount = reader.ReadInt32();
-                    // Each list has to be non-empty and within the cap for its key length.
-                    if (valueCount <= 0 || (key.Length < m_maxKeyLength && valueCount > m_maxExtractions) 
+                    // Each list has to be within the cap for its key length; RemoveEntry can leave
+                    // it empty.
+                    if (valueCount < 0 || (key.Length < m_maxKeyLength && valueCount > m_maxExtractions) 
                         || valueCount > m_maxHistory)
                     {
                         throw new Exception("Corrupt stream");
@@ -486,7 +487,7 @@ namespace AutoSuggestEngine
                 {
                     string key = reader.ReadString();
                     int valueCount = reader.ReadInt32();
-                    if (valueCount <= 0 || (key.Length < m_maxKeyLength && valueCount > m_maxExtractions) || valueCount > m_maxHistory)
+                    if (valueCount < 0 || (key.Length < m_maxKeyLength && valueCount > m_maxExtractions) || valueCount > m_maxHistory)
                     {
                         throw new Exception("Corrupted stream");
                     }
