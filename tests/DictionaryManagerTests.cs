@@ -8,7 +8,8 @@ namespace Tests
 {
     /// <summary>
     /// Starts the engine as the client does, once per run, on dictionaries written into data/ next
-    /// to the assembly: favourites and business categories, and no recent searches.
+    /// to the assembly: favourites, business categories, popular businesses and web queries, and no
+    /// recent searches.
     /// </summary>
     public class DictionaryManagerFixture
     {
@@ -19,6 +20,8 @@ namespace Tests
             File.Delete(Path.Combine(dataFolder, "RecentLocalSearch.hash"));
             File.Copy(HashEngineTests.EncodeList(new[] { "10\thome", "5\twork" }, 2, 10, 10), Path.Combine(dataFolder, "Favorites.hash"), true);
             File.Copy(HashEngineTests.EncodeList(new[] { "90\tpizza", "85\tpizzeria", "80\tpet store", "70\tpharmacy", "50\thardware store", "40\tyork bagels" }, 2, 10, 10), Path.Combine(dataFolder, "BusinessCategory.hash"), true);
+            File.Copy(WildEngineTests.WriteList("20\tnew york pizza co", "10\tpine street bakery"), Path.Combine(dataFolder, "PopularBusiness.wild"), true);
+            File.Copy(WildEngineTests.WriteList("30\tnew york weather", "10\tpizza near me"), Path.Combine(dataFolder, "PopularWebQuery.wild"), true);
 
             DictionaryStrategyInterleave.Instance.LoadAdditionalDictionaries(DictionaryManager.GetInstance(DictionaryStrategyInterleave.Instance));
         }
@@ -55,6 +58,8 @@ namespace Tests
             Assert.True(DictionaryManager.Ready());
             Assert.Equal(new[] { "04home" }, Matches("ho", SourceName.Favorites));
             Assert.Equal(new[] { "01pizza", "01pizzeria" }, Matches("piz", SourceName.BusinessCategory));
+            Assert.Equal(new[] { "02pine street bakery" }, Matches("pi", SourceName.PopularBusiness));
+            Assert.Equal(new[] { "03pizza near me" }, Matches("pi", SourceName.PopularWebQuery));
 
             RememberOnly("Zoo");
             Assert.Equal(new[] { "00zoo" }, Matches("z", SourceName.RecentLocalSearch));
@@ -87,6 +92,18 @@ namespace Tests
         {
             RememberOnly("Pet  Shop");
             Assert.Equal(new[] { "00pet shop" }, Matches("pe", SourceName.RecentLocalSearch));
+        }
+
+        [Fact]
+        public void WildDictionariesRefuseNewEntriesAndSurviveAReloadAndAClose()
+        {
+            Assert.Throws<Exception>(() => m_manager.AddToDictionary("pizza hut", (byte)SourceName.PopularBusiness, 0));
+
+            Assert.Equal(new[] { "02new york pizza co" }, m_manager.GetMatches("york", (byte)SourceName.PopularBusiness, 3, false, true, true, true));
+            m_manager.ReloadDictionary((byte)SourceName.PopularBusiness);
+            m_manager.Close();
+            ReloadAll();
+            Assert.Equal(new[] { "02new york pizza co" }, m_manager.GetMatches("york", (byte)SourceName.PopularBusiness, 3, false, true, true, true));
         }
 
         [Fact]

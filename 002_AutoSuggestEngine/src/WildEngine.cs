@@ -45,13 +45,13 @@ namespace AutoSuggestEngine
         }
         public void UnInitialize()
         {
-            // Frees the last extraction result if one is still held; phrases is not reset to zero
-            // afterwards.
+            // Frees the last extraction result if one is still held, so that it is deleted once.
             DLL_UnInitialize(this.handleWildEngine);
             this.handleWildEngine = IntPtr.Zero;
             if (phrases != IntPtr.Zero)
             {
                 DLL_WildThingExtractionDelete(phrases);
+                phrases = IntPtr.Zero;
             }
         }
         public bool Initialize(byte[] input)
@@ -78,7 +78,11 @@ namespace AutoSuggestEngine
 
             // The pattern is passed as UTF-8 bytes with an explicit length, with no terminator.
             byte[] pbWild = Encoding.UTF8.GetBytes(strWild);
-            // Each call replaces the stored result pointer without deleting the previous one.
+            // Each call deletes the previous result before it stores the new one.
+            if (this.phrases != IntPtr.Zero)
+            {
+                DLL_WildThingExtractionDelete(this.phrases);
+            }
             this.phrases = DLL_WildThingExtraction(pbWild, (System.UInt32)pbWild.Length, ref numMatches, iScoreMin, iScoreMax, this.handleWildEngine);
 
             if (phrases != IntPtr.Zero)
