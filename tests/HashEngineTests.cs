@@ -21,7 +21,7 @@ namespace Tests
             return filename;
         }
 
-        private static List<string> Texts(List<AutoMatch> matches)
+        internal static List<string> Texts(List<AutoMatch> matches)
         {
             return matches.ConvertAll(m => m.Text);
         }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using AutoSuggestEngine;
 using Xunit;
@@ -17,11 +16,6 @@ namespace Tests
             return filename;
         }
 
-        private static List<string> Texts(List<AutoMatch> matches)
-        {
-            return matches.ConvertAll(m => m.Text);
-        }
-
         private static WildEngine[] EnginesFromFileAndBytes()
         {
             string filename = WriteList("10\tpizza hut", "30\tnew york pizza", "20\tpizza express", "5\tpet shop");
@@ -37,9 +31,9 @@ namespace Tests
         {
             foreach (WildEngine engine in EnginesFromFileAndBytes())
             {
-                Assert.Equal(new[] { "pizza express", "pizza hut" }, Texts(engine.GetMatches("pi" + WildChar, 5)));
-                Assert.Equal(new[] { "new york pizza" }, Texts(engine.GetMatches(WildChar + " yo" + WildChar, 5)));
-                Assert.Equal(new[] { "new york pizza", "pizza express" }, Texts(engine.GetMatches(WildChar + "pizza" + WildChar, 2)));
+                Assert.Equal(new[] { "pizza express", "pizza hut" }, HashEngineTests.Texts(engine.GetMatches("pi" + WildChar, 5)));
+                Assert.Equal(new[] { "new york pizza" }, HashEngineTests.Texts(engine.GetMatches(WildChar + " yo" + WildChar, 5)));
+                Assert.Equal(new[] { "new york pizza", "pizza express" }, HashEngineTests.Texts(engine.GetMatches(WildChar + "pizza" + WildChar, 2)));
                 engine.UnInitialize();
                 Assert.Empty(engine.GetMatches("pi" + WildChar, 5));
             }
@@ -50,9 +44,9 @@ namespace Tests
         {
             WildEngine engine = EnginesFromFileAndBytes()[0];
 
-            Assert.Equal(new[] { "pizza express", "pizza hut" }, Texts(engine.GetMatches(WildChar, 10, 10, 20)));
-            Assert.Equal(new[] { "pizza hut", "pet shop" }, Texts(engine.GetMatches(WildChar, 10, -1, 15)));
-            Assert.Equal(new[] { "new york pizza" }, Texts(engine.GetMatches(WildChar, 10, 25, -1)));
+            Assert.Equal(new[] { "pizza express", "pizza hut" }, HashEngineTests.Texts(engine.GetMatches(WildChar, 10, 10, 20)));
+            Assert.Equal(new[] { "pizza hut", "pet shop" }, HashEngineTests.Texts(engine.GetMatches(WildChar, 10, -1, 15)));
+            Assert.Equal(new[] { "new york pizza" }, HashEngineTests.Texts(engine.GetMatches(WildChar, 10, 25, -1)));
         }
 
         [Fact]

@@ -377,10 +377,6 @@ namespace LiveLocationLib
         void Error([MarshalAs(UnmanagedType.Error)] [In()] int hrError, [MarshalAs(UnmanagedType.BStr)] [In()] string bstrMethodName, [MarshalAs(UnmanagedType.BStr)] [In()] string bstrDescription);
     }
 
-    /// <summary>
-    /// Member order sets slot order here. All getters come first, and the setters follow as
-    /// separate write-only properties.
-    /// </summary>
     [ComImport()]
     [Guid("7C6EF3A1-EC38-4438-9991-9913C58D2186")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
@@ -424,6 +420,10 @@ namespace LiveLocationLib
         }
     }
 
+    /// <summary>
+    /// Member order sets slot order here. All getters come first, and the setters follow as
+    /// separate write-only properties.
+    /// </summary>
     [ComImport()]
     [Guid("28DD195B-D100-4ADA-977C-57B3B5580312")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
