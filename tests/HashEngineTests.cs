@@ -15,8 +15,7 @@ namespace Tests
         /// </summary>
         internal static string EncodeList(string[] lines, int maxKeyLength, int maxExtractions, int maxHistory)
         {
-            string filename = Path.GetTempFileName();
-            File.WriteAllLines(filename, lines);
+            string filename = WildEngineTests.WriteList(lines);
             new HashEngine().Encode(filename, Path.GetDirectoryName(filename), maxKeyLength, maxExtractions, maxHistory);
             return filename;
         }
