@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using AutoSuggestEngine;
 using Xunit;
 
@@ -76,6 +77,30 @@ namespace Tests
                 m_manager.GetMatchesWithStrategy(strStrategy, "pi");
                 Assert.Equal(new[] { "00pizza hut", "01pizza", "01pizzeria" }, m_strategy.GetSortedPrioritizedEntries(strStrategy, 3));
             }
+
+            // Queries while another thread unloads and loads business categories again.
+            bool reloading = true;
+            Thread reloader = new Thread(() =>
+            {
+                while (Volatile.Read(ref reloading))
+                {
+                    m_manager.UnloadDictionary((byte)SourceName.BusinessCategory);
+                    m_manager.ReloadDictionary((byte)SourceName.BusinessCategory);
+                }
+            });
+            reloader.Start();
+            try
+            {
+                for (int i = 0; i < 2000; i++)
+                {
+                    m_manager.GetMatchesWithStrategy(DictionaryStrategyInterleave.SearchStrategy, "pi");
+                }
+            }
+            finally
+            {
+                Volatile.Write(ref reloading, false);
+                reloader.Join();
+            }
         }
 
         [Fact]
@@ -85,6 +110,12 @@ namespace Tests
             Assert.Equal(new[] { "pizza", "pizzeria" }, m_manager.GetMatches("piz", (byte)SourceName.BusinessCategory, 3, false, false, false, false));
             Assert.Equal(new[] { "11new york" }, m_manager.GetMatches("new yo", (byte)SourceName.BusinessCategory, 3, true, false, true, true));
             Assert.Equal(new[] { "01pet store", "01hardware store" }, m_manager.GetMatches("store", (byte)SourceName.BusinessCategory, 3, false, true, true, true));
+
+            // "a" inside "pizza" stays, so the backoff "pizza pl" finds the entry before "pl" alone.
+            byte business = (byte)SourceName.BusinessCategory;
+            m_manager.ReloadDictionary(business, File.ReadAllBytes(HashEngineTests.EncodeList(new[] { "90\tgarden plants", "50\tbest pizza place" }, 2, 10, 10)));
+            Assert.Equal(new[] { "11a pizza place" }, m_manager.GetMatches("a pizza pl", business, 1, true, false, true, true));
+            m_manager.ReloadDictionary(business);
         }
 
         [Fact]

@@ -19,11 +19,12 @@ namespace Tests
         }
 
         [Fact]
-        public void EachSourceIsCappedByItsOwnMaximumWhenAHigherOneHasNoResult()
+        public void EachSourceIsCappedByItsOwnMaximumWhenAHigherOneHasNoResultAndOneOutsideTheTableAddsNone()
         {
             DictionaryStrategyInterleave strategy = new DictionaryStrategyInterleave();
             strategy.AddEntries(Search, "e", Entries(SourceName.BusinessCategory, 4), (byte)SourceName.BusinessCategory);
             strategy.AddEntries(Search, "e", Entries(SourceName.PopularWebQuery, 6), (byte)SourceName.PopularWebQuery);
+            strategy.AddEntries(Search, "e", Entries(SourceName.Favorites, 2), (byte)SourceName.Favorites);
 
             List<string> result = strategy.GetSortedPrioritizedEntries(Search, 20);
             Assert.Equal(8, result.Count);

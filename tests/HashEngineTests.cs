@@ -11,13 +11,14 @@ namespace Tests
         private const string WildChar = "\x001A";
 
         /// <summary>
-        /// Writes the lines to a new temporary file and encodes it in place.
+        /// Writes the lines to a new temporary file, encodes it beside the list and returns the
+        /// dictionary's path.
         /// </summary>
         internal static string EncodeList(string[] lines, int maxKeyLength, int maxExtractions, int maxHistory)
         {
             string filename = WildEngineTests.WriteList(lines);
             new HashEngine().Encode(filename, Path.GetDirectoryName(filename), maxKeyLength, maxExtractions, maxHistory);
-            return filename;
+            return Path.ChangeExtension(filename, ".hash");
         }
 
         internal static List<string> Texts(List<AutoMatch> matches)
@@ -26,12 +27,16 @@ namespace Tests
         }
 
         [Fact]
-        public void EncodeReplacesTheTextListWithADictionaryAndRejectsALineWithoutOneTab()
+        public void EncodeWritesADictionaryIntoTheOutputFolderAndRejectsALineWithoutOneTab()
         {
-            string filename = EncodeList(new[] { "50\tpizza hut", "90\tnew york pizza", "70\tpet shop" }, 2, 10, 10);
+            string[] lines = { "50\tpizza hut", "90\tnew york pizza", "70\tpet shop" };
+            string filename = WildEngineTests.WriteList(lines);
+            string outputDir = Directory.CreateTempSubdirectory().FullName;
+            new HashEngine().Encode(filename, outputDir, 2, 10, 10);
             HashEngine engine = new HashEngine();
 
-            Assert.True(engine.Initialize(filename));
+            Assert.Equal(lines, File.ReadAllLines(filename));
+            Assert.True(engine.Initialize(Path.Combine(outputDir, Path.GetFileNameWithoutExtension(filename) + ".hash")));
             Assert.Equal(new[] { "pizza hut" }, Texts(engine.GetMatches("piz" + WildChar, 5)));
             Assert.Equal(new[] { "new york pizza", "pizza hut" }, Texts(engine.GetMatches(WildChar + "pi" + WildChar, 5)));
             Assert.Throws<Exception>(() => EncodeList(new[] { "50 pizza hut" }, 2, 10, 10));

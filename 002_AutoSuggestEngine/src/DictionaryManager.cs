@@ -291,15 +291,19 @@ namespace AutoSuggestEngine
                 return;
             }
             
-            foreach (byte dictionaryId in this.autoSuggestEngines.Keys)
+            // Holds the map's lock, so no engine is added, removed or reloaded during the query.
+            lock (this.autoSuggestEngines)
             {
-                if (dictionaryId >= DictionaryStrategyInterleave.NumEntries(strategyName))
+                foreach (byte dictionaryId in this.autoSuggestEngines.Keys)
                 {
-                    continue;                
-                }
+                    if (dictionaryId >= DictionaryStrategyInterleave.NumEntries(strategyName))
+                    {
+                        continue;                
+                    }
 
-                List<string> results = this.GetMatches(query, dictionaryId, DictionaryStrategyInterleave.SourceToMaxSize(strategyName, dictionaryId), DictionaryStrategyInterleave.SourceToBackoff(strategyName, dictionaryId), DictionaryStrategyInterleave.SourceToInfix(strategyName, dictionaryId), strategyInstance.PrependDictionaryId, strategyInstance.PrependBackoffIndicator);                                                                
-                strategyInstance.AddEntries(strategyName, query, results, dictionaryId);
+                    List<string> results = this.GetMatches(query, dictionaryId, DictionaryStrategyInterleave.SourceToMaxSize(strategyName, dictionaryId), DictionaryStrategyInterleave.SourceToBackoff(strategyName, dictionaryId), DictionaryStrategyInterleave.SourceToInfix(strategyName, dictionaryId), strategyInstance.PrependDictionaryId, strategyInstance.PrependBackoffIndicator);                                                                
+                    strategyInstance.AddEntries(strategyName, query, results, dictionaryId);
+                }
             }
         }
        
@@ -464,9 +468,9 @@ namespace AutoSuggestEngine
                     string item = strArray[i];
                     if (i < (strArray.Length - 1))
                     {
-                        // Replace works on substrings, so it also replaces copies of the word
-                        // found inside other words.
-                        query = query.Replace(item, WildChar);  //"\x001A"
+                        // Earlier words are already dropped, so the word starts the query and
+                        // only that copy is replaced.
+                        query = WildChar + query.Substring(item.Length);  //"\x001A"
                         list.Add(query);
 
                         query = query.Replace(WildChar + " ", string.Empty); //"\x001A"

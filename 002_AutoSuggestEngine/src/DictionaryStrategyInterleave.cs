@@ -226,9 +226,14 @@ namespace AutoSuggestEngine
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Globalization", "CA1308:NormalizeStringsToUppercase")]
         public void AddEntries(string strategySetName, string query, List<string> newEntries, byte dictionaryId)
         {
+            // A source outside this strategy's table has no priority, as GetMatchesWithStrategy
+            // skips it.
+            if (dictionaryId >= NumEntries(strategySetName))
+            {
+                return;
+            }
             List<string> tmpEntries = new List<string>();
-            // A byte counter wraps at 256, so a list longer than 255 entries never ends this loop.
-            for (byte i = 0; i < newEntries.Count; i++)
+            for (int i = 0; i < newEntries.Count; i++)
             {
                 // Drops suggestions equal to the typed query, ignoring case.
                 if (!newEntries[i].Substring(2).ToLower(System.Globalization.CultureInfo.InvariantCulture).Equals(query.ToLower(System.Globalization.CultureInfo.InvariantCulture)))

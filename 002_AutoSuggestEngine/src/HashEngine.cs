@@ -15,7 +15,7 @@ namespace AutoSuggestEngine
 
         /// <summary>
         /// Builds both indexes from lines of the form score&lt;TAB&gt;text and then writes the
-        /// binary form over the input file.
+        /// binary form into outputDir, under the input's name with the .hash extension.
         /// </summary>
         public void Encode(string filename, string outputDir, int maxKeyLength, int maxExtractions, int maxHistory)
         {
@@ -58,9 +58,7 @@ namespace AutoSuggestEngine
                     
             }  
 
-            // The output path is the source text file itself, so the text input is replaced by the
-            // binary dictionary.
-            this.Save(filename);
+            this.Save(Path.Combine(outputDir, Path.GetFileNameWithoutExtension(filename) + ".hash"));
         }
 
         public void Save(string filename)

@@ -16,9 +16,7 @@ namespace AutoSuggestExample
             string businessFile = Path.Combine(dataFolder, "BusinessCategory.hash");
             if (!File.Exists(businessFile))
             {
-                // Encode writes the dictionary over its input, so it encodes a copy of the list.
-                File.Copy(Path.Combine(dataFolder, "BusinessCategory.txt"), businessFile);
-                new HashEngine().Encode(businessFile, dataFolder, 2, 10, 10);
+                new HashEngine().Encode(Path.Combine(dataFolder, "BusinessCategory.txt"), dataFolder, 2, 10, 10);
             }
 
             DictionaryStrategyInterleave strategy = DictionaryStrategyInterleave.Instance;
