@@ -117,8 +117,7 @@ namespace AutoSuggestEngine
         {
             // Collapses any run of two or more whitespace characters into one space, so "a  b"
             // becomes "a b"; a single tab or space is left as it is.
-            string strProcessed = Regex.Replace(query, @"\s{2,}", " ");
-            return strProcessed;
+            return Regex.Replace(query, @"\s{2,}", " ");
         }
         
         /// <summary>
@@ -238,7 +237,7 @@ namespace AutoSuggestEngine
 				}
 				catch (Exception ex)
 				{
-					Microsoft.Search.Mobile.Utils.Utilities.LogException(ex);
+					Utilities.LogException(ex);
 					if (this.autoSuggestEngines.ContainsKey(dictionaryId))
 					{
 						this.autoSuggestEngines.Remove(dictionaryId);
@@ -323,7 +322,7 @@ namespace AutoSuggestEngine
 
             // Remove leading spaces
             // Normalize spaces by removing duplicate spaces in string
-            query = RemoveExtraWhiteSpaces(query).TrimStart(new char[0]);
+            query = RemoveExtraWhiteSpaces(query).TrimStart();
                         
             // The engine rejects counts above its m_maxExtractions, so the per-source maximum must
             // not exceed the value stored in the dictionary.
@@ -332,11 +331,11 @@ namespace AutoSuggestEngine
             string wildQuery;
             if (!withAnyMatch)
             {
-                wildQuery = query + WildChar;//"\x001A"
+                wildQuery = query + WildChar;
             }
             else
             {
-                wildQuery = WildChar + query + WildChar;//"\x001A"
+                wildQuery = WildChar + query + WildChar;
             }
 
             IAutoSuggestEngine engine = this.autoSuggestEngines[dictionaryId];
@@ -373,7 +372,7 @@ namespace AutoSuggestEngine
                     List<string> backoffQueries = DictionaryManager.GenerateBackoff(query);
                     for (int i = 0; i < backoffQueries.Count; i++)
                     {
-                        List<AutoMatch> backoffMatches = engine.GetMatches(backoffQueries[i] + WildChar, uiMaxMatches);//"\x001A"
+                        List<AutoMatch> backoffMatches = engine.GetMatches(backoffQueries[i] + WildChar, uiMaxMatches);
                         DictionaryManager.AddBackoffSuggestions(backoffMatches, listSuggestions, query, numMaxMatches, dictionaryId, prependDictionaryId, prependBackoffIndicator);
                         // Stops as soon as the list is full; AddBackoffSuggestions never adds past
                         // numMaxMatches.
@@ -460,28 +459,28 @@ namespace AutoSuggestEngine
         private static List<string> GenerateBackoff(string query)
         {
             List<string> list = new List<string>();
-            string[] strArray = query.Split(new char[] { ' ' });
-            for (int i = 0; i < strArray.Length; i++)
+            string[] words = query.Split(new char[] { ' ' });
+            for (int i = 0; i < words.Length; i++)
             {
-                if (strArray[i].Length >= 1)
+                if (words[i].Length >= 1)
                 {
-                    string item = strArray[i];
-                    if (i < (strArray.Length - 1))
+                    string word = words[i];
+                    if (i < (words.Length - 1))
                     {
                         // Earlier words are already dropped, so the word starts the query and
                         // only that copy is replaced.
-                        query = WildChar + query.Substring(item.Length);  //"\x001A"
+                        query = WildChar + query.Substring(word.Length);
                         list.Add(query);
 
-                        query = query.Replace(WildChar + " ", string.Empty); //"\x001A"
-                        list.Add(WildChar + query); //"\x001A"
+                        query = query.Replace(WildChar + " ", string.Empty);
+                        list.Add(WildChar + query);
                     }
                     else
                     {
-                        string str2 = WildChar + item; //"\x001A" 
-                        if (!list.Contains(str2))
+                        string lastWordQuery = WildChar + word;
+                        if (!list.Contains(lastWordQuery))
                         {
-                            list.Add(str2);
+                            list.Add(lastWordQuery);
                         }
                     }
                 }
@@ -496,28 +495,28 @@ namespace AutoSuggestEngine
         /// </summary>
         private static string GetMatchedWordInBackoff(string substring, string backoffMatch)
         {
-            string[] strArray = backoffMatch.Split(new char[] { ' ' });
-            bool flag = false;
+            string[] words = backoffMatch.Split(new char[] { ' ' });
+            bool returnNextWord = false;
             if (substring.EndsWith(" ",StringComparison.Ordinal))
             {
-                substring = substring.TrimEnd(new char[0]);
-                flag = true;
+                substring = substring.TrimEnd();
+                returnNextWord = true;
             }
 
-            for (int i = 0; i < strArray.Length; i++)
+            for (int i = 0; i < words.Length; i++)
             {
-                if (strArray[i].StartsWith(substring, StringComparison.Ordinal))
+                if (words[i].StartsWith(substring, StringComparison.Ordinal))
                 {
-                    if (!flag)
+                    if (!returnNextWord)
                     {
-                        return strArray[i];
+                        return words[i];
                     }
                     
-                    if (i+1 > strArray.Length-1)
+                    if (i+1 > words.Length-1)
                     {
                         return string.Empty;
                     }
-                    return strArray[i + 1];
+                    return words[i + 1];
                 }
             }
             return string.Empty;
@@ -620,8 +619,8 @@ namespace AutoSuggestEngine
                     int index = query.LastIndexOf(lastSubstring, StringComparison.Ordinal);
 
                     //get substring till the last substring
-                    string str0 = query.Substring(0, index);
-                    result = str0 + lastSubstring + matchedWord;
+                    string beforeLastSubstring = query.Substring(0, index);
+                    result = beforeLastSubstring + lastSubstring + matchedWord;
                 }
                 else if (querySubstring.Length > 1)
                 {
@@ -657,17 +656,17 @@ namespace AutoSuggestEngine
         public void RemoveEntry(string entry)
         {
             string strLower;
-            // Only dictionaries 0 and 4 are cleaned; other ids keep the entry.
-            if (this.autoSuggestEngines.ContainsKey(0))
+            // Only recent searches and favourites are cleaned; other ids keep the entry.
+            if (this.autoSuggestEngines.ContainsKey((byte)SourceName.RecentLocalSearch))
             {
                 strLower = entry.ToLower(System.Globalization.CultureInfo.InvariantCulture);
-                this.autoSuggestEngines[0].RemoveEntry(strLower);
+                this.autoSuggestEngines[(byte)SourceName.RecentLocalSearch].RemoveEntry(strLower);
             }
 
-            if (this.autoSuggestEngines.ContainsKey(4))
+            if (this.autoSuggestEngines.ContainsKey((byte)SourceName.Favorites))
             {
                 string strSentence = entry.ToLower(System.Globalization.CultureInfo.InvariantCulture);
-                this.autoSuggestEngines[4].RemoveEntry(strSentence);
+                this.autoSuggestEngines[(byte)SourceName.Favorites].RemoveEntry(strSentence);
             }
         }
 

@@ -21,7 +21,7 @@ namespace AutoSuggestEngine
 
         public List<string> History;
 
-        //stratgy names 
+        //strategy names
         public const string SearchStrategy = "SearchStrategy";
         public const string MapStrategy = "MapStrategy";
         /// <summary>
@@ -109,24 +109,24 @@ namespace AutoSuggestEngine
         {
             // Indexes the array by source id, so an id at or beyond the strategy's length throws;
             // the search set has 4 entries and the map set 3, while Favorites is 4.
-            return DictionaryStrategySet[strategySet][(int)dictionaryId].SourceToMaxSize;
+            return DictionaryStrategySet[strategySet][dictionaryId].SourceToMaxSize;
         }
 
         public static byte SourceToPrio(string strategySet, byte dictionaryId)
         {
-            return DictionaryStrategySet[strategySet][(int)dictionaryId].sourceToPrio;
+            return DictionaryStrategySet[strategySet][dictionaryId].sourceToPrio;
         }
         public static byte PrioToSource(string strategySet, byte entryID)
         {
-            return DictionaryStrategySet[strategySet][(int)entryID].prioToSource;
+            return DictionaryStrategySet[strategySet][entryID].prioToSource;
         }
         public static bool SourceToBackoff(string strategySet, byte dictionaryId)
         {
-            return DictionaryStrategySet[strategySet][(int)dictionaryId].sourceToBackoff;
+            return DictionaryStrategySet[strategySet][dictionaryId].sourceToBackoff;
         }
         public static bool SourceToInfix(string strategySet, byte dictionaryId)
         {
-            return DictionaryStrategySet[strategySet][(int)dictionaryId].sourceToInfix;
+            return DictionaryStrategySet[strategySet][dictionaryId].sourceToInfix;
         }
         private static DictionaryOrder[] PopulateSearchDictionaryInterleave()
         {
@@ -238,7 +238,7 @@ namespace AutoSuggestEngine
                 // Drops suggestions equal to the typed query, ignoring case.
                 if (!newEntries[i].Substring(2).ToLower(System.Globalization.CultureInfo.InvariantCulture).Equals(query.ToLower(System.Globalization.CultureInfo.InvariantCulture)))
                 {
-                    if (newEntries[i][0] == '0')
+                    if (newEntries[i][0] == DictionaryManager.NonBackoffResult)
                     {
                         if (!EntryAlreadyInResultList(newEntries[i], tmpEntries))
                         {
@@ -331,7 +331,7 @@ namespace AutoSuggestEngine
                 {
                     int i = 0;
                     bool equal = false;
-                    string s2 = null; ;
+                    string s2 = null;
                     string s1 = backoffEntries[k].Substring(2);
                     while (i < resultList.Count)
                     {
@@ -352,7 +352,7 @@ namespace AutoSuggestEngine
                 // so the highest-priority sources win.
                 if (resultList.Count > count)
                 {
-                    return resultList.GetRange(0, (int)count);
+                    return resultList.GetRange(0, count);
                 }
                 else
                 {
