@@ -730,12 +730,10 @@ namespace LiveLocationLib
 
         private void Init()
         {
-            System.Runtime.InteropServices.ComTypes.IConnectionPoint tmp;
             // IID of the outgoing event interface to connect to. FindConnectionPoint throws a
             // COMException if the container does not expose it.
-            Guid eventsIid = new Guid(new byte[] { 122, 197, 191, 218, 13, 185, 58, 65, 152, 120, 117, 123, 140, 217, 21, 1 });
-            m_ConnectionPointContainer.FindConnectionPoint(ref eventsIid, out tmp);
-            this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)tmp;
+            Guid eventsIid = typeof(DProviderEvents).GUID;
+            m_ConnectionPointContainer.FindConnectionPoint(ref eventsIid, out this.m_ConnectionPoint);
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
@@ -784,7 +782,7 @@ namespace LiveLocationLib
                     for (int i = 0; i < nCount; i++)
                     {
                         DProviderEvents_SinkHelper sinkHelper = (DProviderEvents_SinkHelper)m_aEventSinkHelpers[i];
-                        if (sinkHelper.m_StateChangeDelegate != null && sinkHelper.m_StateChangeDelegate.Equals(handler) == true)
+                        if (sinkHelper.m_StateChangeDelegate != null && sinkHelper.m_StateChangeDelegate.Equals(handler))
                         {
                             // Removing while indexing is fine here because the loop breaks right
                             // after, so the shifted entries are never read.
@@ -834,7 +832,7 @@ namespace LiveLocationLib
                     for (int i = 0; i < nCount; i++)
                     {
                         DProviderEvents_SinkHelper sinkHelper = (DProviderEvents_SinkHelper)m_aEventSinkHelpers[i];
-                        if (sinkHelper.m_UpdateDelegate != null && sinkHelper.m_UpdateDelegate.Equals(handler) == true)
+                        if (sinkHelper.m_UpdateDelegate != null && sinkHelper.m_UpdateDelegate.Equals(handler))
                         {
                             m_aEventSinkHelpers.RemoveAt(i);
                             m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
@@ -877,7 +875,7 @@ namespace LiveLocationLib
                     for (int i = 0; i < nCount; i++)
                     {
                         DProviderEvents_SinkHelper sinkHelper = (DProviderEvents_SinkHelper)m_aEventSinkHelpers[i];
-                        if (sinkHelper.m_ErrorDelegate != null && sinkHelper.m_ErrorDelegate.Equals(handler) == true)
+                        if (sinkHelper.m_ErrorDelegate != null && sinkHelper.m_ErrorDelegate.Equals(handler))
                         {
                             m_aEventSinkHelpers.RemoveAt(i);
                             m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
