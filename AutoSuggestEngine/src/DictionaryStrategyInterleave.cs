@@ -331,12 +331,12 @@ namespace AutoSuggestEngine
                 {
                     int i = 0;
                     bool equal = false;
-                    string s2 = null;
-                    string s1 = backoffEntries[k].Substring(2);
+                    string resultText = null;
+                    string backoffText = backoffEntries[k].Substring(2);
                     while (i < resultList.Count)
                     {
-                        s2 = resultList[i].Substring(2);
-                        if (s2 == s1)
+                        resultText = resultList[i].Substring(2);
+                        if (resultText == backoffText)
                         {
                             equal = true;
                         }
